@@ -1,0 +1,211 @@
+using System;
+using System.Data.SqlClient;
+using System.Linq;
+using System.Web;
+using System.Web.Hosting;
+
+
+    public static class WebConfigINI
+    {
+        private static string _path = "";
+        public static string path
+        {
+            get
+            {
+                string retPath = _path;
+                if (retPath.Trim().Equals(""))
+                {
+                    string strHostingPath = HostingEnvironment.ApplicationPhysicalPath;
+                    string[] arrPath = strHostingPath.Split('\\');
+                    arrPath = arrPath.Where(item => item != string.Empty).ToArray();
+                    arrPath = arrPath.Take(arrPath.Count() - 1).ToArray();
+                    foreach (string dir in arrPath)
+                    {
+                        if (retPath.Trim().Length > 0)
+                        {
+                            retPath += "\\";
+                        }
+                        retPath += dir;
+                    }
+                }
+                return retPath;
+            }
+        }
+        public enum SectionName
+        {
+            WebOrderConnection = 1,
+            WebReportConnection = 2,
+            GeneralConfig = 3,
+            WebOrderAbout = 4,
+            WebReportAbout = 5,
+            WebOrderConfig = 6,
+            WebReportConfig = 7,
+        }
+        public enum SettingName
+        {
+            CrmUrl = 0,
+            DBVersion = 1,
+            AppVersion = 2,
+            Maintenance = 3,
+            MaintenanceContent = 4,
+            MaintenanceTitle = 5,
+            MaintenanceFooter = 6,
+            WriteLogDataCollection = 7,
+            DataSyncMaxRows = 8,
+        }
+        public static bool checkWebConfigINI(SectionName sectionName, out string Title, out string Content, out bool ConnectionError)
+        {
+            bool rtnValue = true;
+
+            Title = "";
+            Content = "";
+            ConnectionError = false;
+            try
+            {
+                if (!System.IO.File.Exists(path + "\\WebConfig.ini"))
+                {
+                    Title = "Database Connection Checking";
+                    Content = "Config File Missing.";
+                    rtnValue = false;
+                }
+                else
+                {
+                    string DBConnection = DatabaseConnetion(sectionName);
+                    if (DBConnection.Trim().Equals(""))
+                    {
+                        rtnValue = false;
+                    }
+                    else
+                    {
+                        ConnectionError = true;
+                        SqlConnection con = SQLConnection.open(DBConnection);
+                        SQLConnection.close(con);
+                        ConnectionError = false;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Title = "Database Connection Error";
+                Content = ex.Message;
+                rtnValue = false;
+            }
+            return rtnValue;
+        }
+        public static string DatabaseConnetion(SectionName sectionName)
+        {
+            string strSctionName = "WOConnection";
+            if (sectionName == SectionName.WebReportConnection)
+            {
+                strSctionName = "WRConnection";
+            }
+            IniParser ini = new IniParser(path + "\\WebConfig.ini");
+            string DBServer = ini.GetSetting(strSctionName, "Server");
+            DBServer = DBServer == null ? "" : DBServer;
+            if (DBServer.Trim().Equals(""))
+            {
+                return "";
+            }
+            string DBInstance = ini.GetSetting(strSctionName, "Instance");
+            DBInstance = DBInstance == null ? "" : DBInstance;
+            string DBPort = ini.GetSetting(strSctionName, "Port");
+            DBPort = DBPort == null ? "" : DBPort;
+            DBPort = DBPort.Equals("0") ? "" : DBPort;
+            string DBName = ini.GetSetting(strSctionName, "Database");
+            DBName = DBName == null ? "" : DBName;
+            if (DBName.Trim().Equals(""))
+            {
+                return "";
+            }
+            string DBUser = ini.GetSetting(strSctionName, "UserId");
+            DBUser = CryptoGraphy.DecryptText(DBUser);
+            DBUser = DBUser == null ? "" : DBUser;
+            if (DBUser.Trim().Equals(""))
+            {
+                return "";
+            }
+            string Password = ini.GetSetting(strSctionName, "Password");
+            Password = CryptoGraphy.DecryptText(Password);
+            Password = Password == null ? "" : Password;
+            if (Password.Trim().Equals(""))
+            {
+                return "";
+            }
+            int ConnectionTimeOut = 0;
+            string ConTimeOut = ini.GetSetting(strSctionName, "ConnectionTimeOut");
+
+            int.TryParse(ConTimeOut, out ConnectionTimeOut);
+            return DatabaseConnetion(DBServer, DBInstance, DBPort, DBName, DBUser, Password, ConnectionTimeOut);
+        }
+
+        public static string DatabaseConnetion(string Server, string Instance, string Port, string Database, string UserId, string Password, int ConnectionTimeOut)
+        {
+
+            SqlConnectionStringBuilder con = new SqlConnectionStringBuilder();
+            con.DataSource = Server + (Instance.Trim().Equals("") ? "" : @"\" + Instance) + (Port.Trim().Equals("") ? "" : "," + Port);
+            con.InitialCatalog = Database;
+            con.UserID = UserId;
+            con.Password = Password;
+            if (ConnectionTimeOut > 0) { con.ConnectTimeout = ConnectionTimeOut; }
+            con.ApplicationName = "EntityFramework";
+            con.MultipleActiveResultSets = true;
+            return con.ConnectionString;
+        }
+        public static string value(SectionName sectionName, SettingName settingName)
+        {
+            string strSctionName = "WOConfig";
+            string strSttingName = "";
+            IniParser ini = new IniParser(path + "\\WebConfig.ini");
+            if (sectionName == SectionName.WebReportConfig)
+            {
+                strSctionName = "WRConfig";
+            }
+            if (sectionName == SectionName.GeneralConfig)
+            {
+                strSctionName = "GeneralConfig";
+            }
+            if (settingName == SettingName.CrmUrl)
+            {
+                strSttingName = "CrmUrl";
+            }
+            else if (settingName == SettingName.DBVersion)
+            {
+                strSttingName = "DBVersion";
+            }
+            else if (settingName == SettingName.AppVersion)
+            {
+                strSttingName = "AppVersion";
+            }
+            else if (settingName == SettingName.Maintenance)
+            {
+                strSttingName = "Maintenance";
+            }
+            else if (settingName == SettingName.MaintenanceContent)
+            {
+                strSttingName = "MaintenanceContent";
+            }
+            else if (settingName == SettingName.MaintenanceTitle)
+            {
+                strSttingName = "MaintenanceTitle";
+            }
+            else if (settingName == SettingName.MaintenanceFooter)
+            {
+                strSttingName = "MaintenanceFooter";
+            }
+            else if (settingName == SettingName.WriteLogDataCollection)
+            {
+                strSttingName = "WriteLogDataCollection";
+            }
+            else if (settingName == SettingName.DataSyncMaxRows)
+            {
+                strSttingName = "DataSyncMaxRows";
+            }
+            string value = ini.GetSetting(strSctionName, strSttingName);
+            if (settingName == SettingName.DataSyncMaxRows)
+            {
+                value = value.ToString().Trim().Equals("") ? "0" : value;
+                value = value.Equals("0") ? "2000" : value;
+            }
+            return value;
+        }
+    }
