@@ -15,6 +15,7 @@ public class AutoCompleteService : System.Web.Services.WebService
     dbDataContext db = new dbDataContext();
     public AutoCompleteService()
     {
+        WebCommon.setConfigVariable();
     }
 
     [WebMethod]
@@ -172,7 +173,7 @@ public class AutoCompleteService : System.Web.Services.WebService
                 SqlDataReader reader = cmd.ExecuteReader();
                 while (reader.Read())
                 {
-                    result.Add(reader.GetString(0));
+                    result.Add(reader.GetString(1));
                 }
             }
         }

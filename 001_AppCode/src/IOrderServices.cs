@@ -39,9 +39,11 @@ public interface IOrderService
           ResponseFormat = WebMessageFormat.Json)]
     List<ProductMaster> GetProductDetails(string ProdID);
 
+    [OperationContract]
     [WebInvoke(Method = "POST", UriTemplate = "PlaceOrder", BodyStyle = WebMessageBodyStyle.Bare, ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json)]
     string PlaceOrder(LOrderContract order);
 
+    [OperationContract]
     [WebInvoke(Method = "POST", UriTemplate = "PlaceReceipt", BodyStyle = WebMessageBodyStyle.Bare, ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json)]
     string PlaceReceipt(LReceipt order);
 
@@ -68,5 +70,9 @@ public interface IOrderService
           RequestFormat = WebMessageFormat.Json,
           ResponseFormat = WebMessageFormat.Json)]
     List<ConfigurationData> GetConfigurationData(string LastTS);
+
+    [OperationContract]
+    [WebInvoke(Method = "POST", UriTemplate = "WOServicePackApply", BodyStyle = WebMessageBodyStyle.Bare, ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json)]
+    ServicePackApply WOServicePackApply(ServicePackApply sp);
 }
 #endregion

@@ -83,4 +83,119 @@ public partial class dbDataContext : System.Data.Linq.DataContext
 		}
 	}
 }
+
+[global::System.Data.Linq.Mapping.TableAttribute(Name="dbo.configuration")]
+public partial class configuration
+{
+	
+	private string _Conf_name;
+	
+	private string _conf_value;
+	
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_Conf_name", DbType="NVarChar(100)")]
+	public string Conf_name
+	{
+		get
+		{
+			return this._Conf_name;
+		}
+		set
+		{
+			this._Conf_name = value;
+		}
+	}
+	
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_conf_value", DbType="NVarChar(500)")]
+	public string conf_value
+	{
+		get
+		{
+			return this._conf_value;
+		}
+		set
+		{
+			this._conf_value = value;
+		}
+	}
+}
+
+[global::System.Data.Linq.Mapping.TableAttribute(Name="dbo.Customer_Master")]
+public partial class Customer_Master
+{
+	
+	private int _Cus_Code;
+	
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_Cus_Code", DbType="Int NOT NULL", IsPrimaryKey=true)]
+	public int Cus_Code
+	{
+		get
+		{
+			return this._Cus_Code;
+		}
+		set
+		{
+			this._Cus_Code = value;
+		}
+	}
+}
+
+[global::System.Data.Linq.Mapping.TableAttribute(Name="dbo.Product_Master")]
+public partial class Product_Master
+{
+	
+	private int _Prod_Code;
+	
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_Prod_Code", DbType="Int NOT NULL", IsPrimaryKey=true)]
+	public int Prod_Code
+	{
+		get
+		{
+			return this._Prod_Code;
+		}
+		set
+		{
+			this._Prod_Code = value;
+		}
+	}
+}
+
+[global::System.Data.Linq.Mapping.TableAttribute(Name="dbo.company_master")]
+public partial class company_master
+{
+	
+	private int _cmp_id;
+	
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_cmp_id", DbType="Int NOT NULL", IsPrimaryKey=true)]
+	public int cmp_id
+	{
+		get
+		{
+			return this._cmp_id;
+		}
+		set
+		{
+			this._cmp_id = value;
+		}
+	}
+}
+
+[global::System.Data.Linq.Mapping.TableAttribute(Name="dbo.QryGetWebProduct")]
+public partial class QryGetWebProduct
+{
+	
+	private int _Prod_Code;
+	
+	[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_Prod_Code", DbType="Int NOT NULL")]
+	public int Prod_Code
+	{
+		get
+		{
+			return this._Prod_Code;
+		}
+		set
+		{
+			this._Prod_Code = value;
+		}
+	}
+}
 #pragma warning restore 1591

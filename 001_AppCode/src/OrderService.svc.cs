@@ -474,7 +474,7 @@ public class OrderService : IOrderService
             }
             string DownloadURL = WebConfigINI.value(WebConfigINI.SectionName.GeneralConfig, WebConfigINI.SettingName.CrmUrl);
             DownloadURL = DownloadURL + "/downloads/" + sp.Version + "/WOServicePack.exe";
-            string DownloadFilePath = WebConfigINI.path + "\\WOServicePack.exe";
+            string DownloadFilePath = Path.Combine(WebConfigINI.path, "WOServicePack.exe");
             if (File.Exists(DownloadFilePath))
             {
                 File.Delete(DownloadFilePath);

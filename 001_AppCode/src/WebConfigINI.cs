@@ -16,14 +16,14 @@ using System.Web.Hosting;
                 if (retPath.Trim().Equals(""))
                 {
                     string strHostingPath = HostingEnvironment.ApplicationPhysicalPath;
-                    string[] arrPath = strHostingPath.Split('\\');
+                    string[] arrPath = strHostingPath.Split('\\', '/');
                     arrPath = arrPath.Where(item => item != string.Empty).ToArray();
                     arrPath = arrPath.Take(arrPath.Count() - 1).ToArray();
                     foreach (string dir in arrPath)
                     {
-                        if (retPath.Trim().Length > 0)
+                        if (retPath.Trim().Length > 0 || System.IO.Path.DirectorySeparatorChar == '/')
                         {
-                            retPath += "\\";
+                            retPath += System.IO.Path.DirectorySeparatorChar;
                         }
                         retPath += dir;
                     }
@@ -62,7 +62,7 @@ using System.Web.Hosting;
             ConnectionError = false;
             try
             {
-                if (!System.IO.File.Exists(path + "\\WebConfig.ini"))
+                if (!System.IO.File.Exists(System.IO.Path.Combine(path, "WebConfig.ini")))
                 {
                     Title = "Database Connection Checking";
                     Content = "Config File Missing.";
@@ -99,7 +99,7 @@ using System.Web.Hosting;
             {
                 strSctionName = "WRConnection";
             }
-            IniParser ini = new IniParser(path + "\\WebConfig.ini");
+            IniParser ini = new IniParser(System.IO.Path.Combine(path, "WebConfig.ini"));
             string DBServer = ini.GetSetting(strSctionName, "Server");
             DBServer = DBServer == null ? "" : DBServer;
             if (DBServer.Trim().Equals(""))
@@ -155,7 +155,7 @@ using System.Web.Hosting;
         {
             string strSctionName = "WOConfig";
             string strSttingName = "";
-            IniParser ini = new IniParser(path + "\\WebConfig.ini");
+            IniParser ini = new IniParser(System.IO.Path.Combine(path, "WebConfig.ini"));
             if (sectionName == SectionName.WebReportConfig)
             {
                 strSctionName = "WRConfig";

@@ -9,7 +9,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Web.Script.Serialization;
 using Newtonsoft.Json;
-using GarreDor.Common;
+using CalleriaSoft.Common;
 
 
 public partial class Today : System.Web.UI.Page {

@@ -13,7 +13,7 @@ using System.Drawing;
 using System.Web.Script.Serialization;
 using Newtonsoft.Json;
 
-using GarreDor.Common;
+using CalleriaSoft.Common;
 
 public partial class Today : System.Web.UI.Page
 {
@@ -48,7 +48,7 @@ public partial class Today : System.Web.UI.Page
         if (!Page.IsPostBack)
         {
             #region Maintenance start
-            if (WebConfigINI.value(WebConfigINI.SectionName.InventoryStatus, WebConfigINI.SettingName.InventoryMaintenanceStatus).Equals("1"))
+            if (WebConfigINI.value(WebConfigINI.SectionName.WebOrderConfig, WebConfigINI.SettingName.Maintenance).Equals("1"))
             {
                 Response.Redirect("Maintenance.aspx");
             }
@@ -427,7 +427,7 @@ public partial class Today : System.Web.UI.Page
                 Panel2.Visible = true;
                 pageCommonVariable.dtDetail = new DataTable();
                 OrderItem os = new OrderItem();
-                DataSet ds = os.getList(e.CommandArgument.ToString(), WebConfigINI.DatabaseConnetion(WebConfigINI.SectionName.TELDATIX_InventoryService));
+                DataSet ds = os.getList(e.CommandArgument.ToString(), WebConfigINI.DatabaseConnetion(WebConfigINI.SectionName.WebOrderConnection));
                 pageCommonVariable.dtDetail = ds.Tables[0];
                 DataTable dtCloneWithColumn = os.SetCAndQColumn(pageCommonVariable.dtDetail);
                 pageCommonVariable.jsonstring = JsonConvert.SerializeObject(dtCloneWithColumn);
@@ -631,7 +631,7 @@ public partial class Today : System.Web.UI.Page
             Label soh_CompanyID = (Label)e.Row.FindControl("soh_CompanyID");
             pageCommonVariable.dtDetail = new DataTable();
             OrderItem os = new OrderItem();
-            DataSet ds = os.getList(soh_seqno.Text + ";" + soh_tranyear.Text + ";" + soh_CompanyID.Text, WebConfigINI.DatabaseConnetion(WebConfigINI.SectionName.TELDATIX_InventoryService));
+            DataSet ds = os.getList(soh_seqno.Text + ";" + soh_tranyear.Text + ";" + soh_CompanyID.Text, WebConfigINI.DatabaseConnetion(WebConfigINI.SectionName.WebOrderConnection));
             pageCommonVariable.dtDetail = ds.Tables[0];
             GridView gv2 = e.Row.FindControl("GridView2") as GridView;
             gv2.DataSource = ds;

@@ -33,7 +33,7 @@ public partial class unsaved : System.Web.UI.Page
 
         if (!Page.IsPostBack)
         {
-            if (WebConfigINI.value(WebConfigINI.SectionName.APP_Setting, WebConfigINI.SettingName.Is_Maintenance).Equals("1"))
+            if (WebConfigINI.value(WebConfigINI.SectionName.WebOrderConfig, WebConfigINI.SettingName.Maintenance).Equals("1"))
             {
                 Response.Redirect("Maintenance.aspx");
             }
@@ -253,7 +253,7 @@ public partial class unsaved : System.Web.UI.Page
                 string[] commandArgs = e.CommandArgument.ToString().Split(new Char[] { ';' });
 
                 OrderItem OI = new OrderItem();
-                DataSet ds = OI.getList(e.CommandArgument.ToString(), WebConfigINI.DatabaseConnetion(WebConfigINI.SectionName.DBConectionSecion));
+                DataSet ds = OI.getList(e.CommandArgument.ToString(), WebConfigINI.DatabaseConnetion(WebConfigINI.SectionName.WebOrderConnection));
                 DataTable dtOrderTable = OI.SetCAndQColumn(ds.Tables[0]);
                 string JSONOrder = JsonConvert.SerializeObject(dtOrderTable);
 

@@ -9,7 +9,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;
 using System.Text.RegularExpressions;
-using VarthagamSoft.Common;
+using CalleriaSoft.Common;
 
 public static class pageCommonVariable
 {
@@ -65,7 +65,7 @@ public partial class Outstand : System.Web.UI.Page
         lblOSAmtText.Visible = false;
         lblBillCountText.Visible = false;
         btnShowCustInfo.Visible = false;
-        if (WebConfigINI.value(WebConfigINI.SectionName.production, WebConfigINI.SettingName.disableReport).Equals("1"))
+        if (WebConfigINI.value(WebConfigINI.SectionName.WebOrderConfig, WebConfigINI.SettingName.Maintenance).Equals("1"))
         {
             Response.Redirect("Maintenance.aspx");
         }
@@ -153,7 +153,7 @@ public partial class Outstand : System.Web.UI.Page
                 strShowNegativeValue = "";
             }
             pageCommonVariable.dtHeader = new DataTable();
-            msqlconn = SQLConnection.open(WebConfigINI.DatabaseConnetion(WebConfigINI.SectionName.WinTotal));
+            msqlconn = SQLConnection.open(WebConfigINI.DatabaseConnetion(WebConfigINI.SectionName.WebOrderConnection));
          string additional=" where osd_cus_code=@cusCode";
          if (strshowpenbills.Equals("1"))
          {
@@ -305,7 +305,7 @@ public partial class Outstand : System.Web.UI.Page
                 strShowNegativeValue = "";
             }
             pageCommonVariable.dtHeader = new DataTable();
-            msqlconn = SQLConnection.open(WebConfigINI.DatabaseConnetion(WebConfigINI.SectionName.WinTotal));
+            msqlconn = SQLConnection.open(WebConfigINI.DatabaseConnetion(WebConfigINI.SectionName.WebOrderConnection));
             string additional = " where osd_cus_code=@cusCode";
             if (strshowpenbills.Equals("1"))
             {

@@ -550,7 +550,7 @@ namespace ASP {
                 }
             }
             if (!this.Page.IsPostBack) {
-                if (WebConfigINI.value(WebConfigINI.SectionName.Maintenance, WebConfigINI.SettingName.MaintenanceMode).Equals("1")) {
+                if (WebConfigINI.value(WebConfigINI.SectionName.WebOrderConfig, WebConfigINI.SettingName.Maintenance).Equals("1")) {
                     Response.Redirect("Maintenance.aspx");
                 }
                 try {

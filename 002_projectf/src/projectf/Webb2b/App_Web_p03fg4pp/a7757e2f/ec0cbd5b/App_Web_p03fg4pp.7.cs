@@ -84,7 +84,7 @@ namespace ASP {
         protected global::System.Web.UI.WebControls.Label lblunsavedmsg;
 
         protected void Page_Load(object sender, EventArgs e) {
-            if (WebConfigINI.value(WebConfigINI.SectionName.Maintenance, WebConfigINI.SettingName.MaintenanceMode).Equals("1")) {
+            if (WebConfigINI.value(WebConfigINI.SectionName.WebOrderConfig, WebConfigINI.SettingName.Maintenance).Equals("1")) {
                 Response.Redirect("Maintenance.aspx");
             }
             if (!this.Page.IsPostBack) {
