@@ -16,6 +16,7 @@ SITE_URL="http://127.0.0.1:8080/"
 SQL_PORT=14330
 MONO_PORT=9000
 HTTP_PORT=8080
+CRM_PORT=8090
 cd "$ROOT" || exit 1
 
 log() { echo "[start.sh] $*"; }
@@ -41,6 +42,7 @@ stop_children() {
     stop_pidfile nginx "nginx"
     stop_pidfile mono "fastcgi-mono-server4"
     stop_pidfile sqlserver "SqlServer.dll"
+    stop_pidfile crm "CrmDownloads.py"
 }
 
 wait_port() {
@@ -112,7 +114,7 @@ supervise() {
     fi
     mkdir -p web/Log
 
-    for port in $SQL_PORT $MONO_PORT $HTTP_PORT; do
+    for port in $SQL_PORT $MONO_PORT $HTTP_PORT $CRM_PORT; do
         port_open "$port" && fail "port $port is already in use"
     done
 
@@ -124,6 +126,12 @@ supervise() {
     sql_pid=$!
     echo $sql_pid > "$RUN/sqlserver.pid"
     wait_port $SQL_PORT 60 $sql_pid || fail "the stand-in SQL Server did not start (see .run/sqlserver.log)"
+
+    log "starting the stand-in CRM download server on 127.0.0.1:$CRM_PORT"
+    mcs -out:"$RUN/WOServicePack.exe" stubs/CrmDownloads/WOServicePack.cs || fail "the service pack's build failed"
+    python3 stubs/CrmDownloads/CrmDownloads.py $CRM_PORT "$RUN/WOServicePack.exe" > "$RUN/crm.log" 2>&1 < /dev/null &
+    echo $! > "$RUN/crm.pid"
+    wait_port $CRM_PORT 20 "$(cat "$RUN/crm.pid")" || fail "the CRM download server did not start (see .run/crm.log)"
 
     log "starting fastcgi-mono-server4 on 127.0.0.1:$MONO_PORT"
     : > "$RUN/mono.log"

@@ -28,7 +28,7 @@ public static class Log
     {
         string path = @"Log/InfoLog.txt";
 
-        path = System.Web.HttpContext.Current.Server.MapPath(path);
+        path = System.IO.Path.Combine(System.Web.Hosting.HostingEnvironment.ApplicationPhysicalPath, path);
 
         bool apendFile = logFileAppend(path);
         StreamWriter sw = new StreamWriter(path, apendFile);
@@ -42,7 +42,7 @@ public static class Log
         try
         {
             string path = @"Log/ErrorLog.txt";
-            path = System.Web.HttpContext.Current.Server.MapPath(path);
+            path = System.IO.Path.Combine(System.Web.Hosting.HostingEnvironment.ApplicationPhysicalPath, path);
 
 
             bool apendFile = logFileAppend(path);
