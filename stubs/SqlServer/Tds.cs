@@ -97,9 +97,7 @@ namespace SqlServerStandIn
                             else if (type == 0x01) Results(w, Engine.Run(db, Encoding.Unicode.GetString(m, Headers(m), m.Length - Headers(m)), new List<Param>()), false);
                             else if (type == 0x03) Rpc(w, m);
                             else if (type == 0x06) w.Done(Done, 0x20, 0, 0);
-                            // a transaction manager request that only takes the connection out of a distributed transaction
-                            else if (type == 0x0E && BitConverter.ToUInt16(m, Headers(m)) == 1) w.Done(Done, 0, 0, 0);
-                            else throw new NotSupportedException("request type " + type + (type == 0x0E ? "/" + BitConverter.ToUInt16(m, Headers(m)) : "") + " is not supported by the stand-in");
+                            else throw new NotSupportedException("request type " + type + " is not supported by the stand-in");
                         }
                         catch (Exception ex) when (ex is NotSupportedException || ex is InvalidCastException || ex is ArgumentException)
                         {
