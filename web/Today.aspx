@@ -84,7 +84,7 @@ function ShowEndDateValidate() { alert('The To date must not be before the From 
     </Columns>
    </asp:GridView>
   </ItemTemplate></asp:TemplateField>
-  <asp:TemplateField><ItemTemplate><asp:Button ID="btnSelect" runat="server" Text="Reorder" CommandName="Select" CommandArgument='<%# Eval("soh_seqno") + ";" + Eval("soh_tranyear") + ";" + Eval("soh_companyid") %>' /></ItemTemplate></asp:TemplateField>
+  <asp:TemplateField><ItemTemplate><asp:Button ID="btnSelect" runat="server" Text="Reorder" CommandName="Reorder" CommandArgument='<%# Eval("soh_seqno") + ";" + Eval("soh_tranyear") + ";" + Eval("soh_companyid") %>' /></ItemTemplate></asp:TemplateField>
  </Columns>
 </asp:GridView>
 <asp:Panel ID="Panel2" runat="server" Visible="false">

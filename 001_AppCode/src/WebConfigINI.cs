@@ -149,7 +149,6 @@ using System.Web.Hosting;
             if (ConnectionTimeOut > 0) { con.ConnectTimeout = ConnectionTimeOut; }
             con.ApplicationName = "EntityFramework";
             con.MultipleActiveResultSets = true;
-            con.Enlist = false;
             return con.ConnectionString;
         }
         public static string value(SectionName sectionName, SettingName settingName)

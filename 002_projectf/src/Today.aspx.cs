@@ -403,7 +403,7 @@ public partial class Today : System.Web.UI.Page
     protected void GridView1_RowCommand(object sender, GridViewCommandEventArgs e)
     {
 
-        if (e.CommandName == "Select")
+        if (e.CommandName == "Reorder")
         {
             #region Button Select
             try

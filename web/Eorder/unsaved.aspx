@@ -44,7 +44,7 @@ function ShowPopupValidation(msg) { alert(msg || 'Unsaved Records not Found'); }
   <asp:BoundField DataField="soh_billdate" HeaderText="Date" />
   <asp:BoundField DataField="cmp_name" HeaderText="Company" />
   <asp:BoundField DataField="orderstatus" HeaderText="Status" />
-  <asp:TemplateField><ItemTemplate><asp:Button ID="btnSelect" runat="server" Text="Reorder" CommandName="Select" CommandArgument='<%# Eval("soh_seqno") + ";" + Eval("soh_tranyear") + ";" + Eval("soh_companyid") %>' /></ItemTemplate></asp:TemplateField>
+  <asp:TemplateField><ItemTemplate><asp:Button ID="btnSelect" runat="server" Text="Reorder" CommandName="Reorder" CommandArgument='<%# Eval("soh_seqno") + ";" + Eval("soh_tranyear") + ";" + Eval("soh_companyid") %>' /></ItemTemplate></asp:TemplateField>
  </Columns>
 </asp:GridView>
 </div>

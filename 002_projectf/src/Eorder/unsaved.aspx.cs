@@ -246,7 +246,7 @@ public partial class unsaved : System.Web.UI.Page
     }
     protected void GridView1_RowCommand(object sender, GridViewCommandEventArgs e)
     {
-       if (e.CommandName == "Select")
+       if (e.CommandName == "Reorder")
         {
             try
             {
