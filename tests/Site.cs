@@ -34,8 +34,8 @@ public sealed class Site : IDisposable
         return d.FullName;
     }
 
-    // The site may still hold the session's lock for a moment after it answers; a person's next click comes later
-    // than that. Mono's pipeline can lose Response.End's abort when a request has to wait for that lock.
+    // A person's next click never follows the answer at once; on Mono, back-to-back requests of one session
+    // now and then lose the abort of Response.End.
     string Read(HttpResponseMessage r) { Last = r; Html = r.Content.ReadAsStringAsync().Result; Thread.Sleep(200); return Html; }
 
     public string Get(string path) => Read(Http.GetAsync(path).Result);
