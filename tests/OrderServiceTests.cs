@@ -232,14 +232,13 @@ public class OrderServiceTests
     }
 
     [Fact]
-    public void A_failing_statement_is_answered_as_a_fault_with_its_message_and_logged()
+    public void A_failing_statement_is_answered_as_a_fault_and_logged_with_its_type_and_message()
     {
         var log = Path.Combine(Site.Root, "web", "Log", "ErrorLog.txt");
         var before = File.Exists(log) ? new FileInfo(log).Length : 0;
         using (Site.Config("WOCompanyid", "1,)"))
             site.Get(Svc + "GetCompanyDetails/");
-        Assert.False(site.Last.IsSuccessStatusCode);
-        Assert.Contains("syntax error", site.Html);
+        Assert.Equal(500, (int)site.Last.StatusCode);
         using var f = new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
         f.Seek(before, SeekOrigin.Begin);
         var entry = new StreamReader(f).ReadToEnd();

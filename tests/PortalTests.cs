@@ -24,8 +24,9 @@ public class PortalTests
     [Fact]
     public void Homepage_counts_the_customers_orders_invoices_outstanding_and_unsaved_orders()
     {
+        using (var other = new Site("101~C~1"))
+            other.Get(Outstand); // drops the cancelled sale's bill
         using var s = new Site("101~C~1");
-        s.Get(Outstand); // signs in the session from the cookie (Homepage reads only the session) and drops the cancelled sale's bill
         s.Get("Homepage.aspx");
         int day = (int)DateTime.Today.DayOfWeek, week = 3 + (day >= 1 ? 1 : 0) + (day >= 2 ? 1 : 0);
         var counts = new[] { "lbltoday", "lblyesterday", "lblThisWeekcount", "lblFrmTocount", "lblInvoice", "lbloutstand", "lblunsaved" }.Select(s.Text);

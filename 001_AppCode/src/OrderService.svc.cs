@@ -52,7 +52,7 @@ public class OrderService : IOrderService
         catch (Exception ex)
         {
             Log.writeLog(ex);
-            throw new FaultException<string>(ex.Message, ex.Message);
+            throw new FaultException<string>(ex.Message);
         }
         return ObjUserMaster;
     }
@@ -89,7 +89,7 @@ public class OrderService : IOrderService
         catch (Exception ex)
         {
             Log.writeLog(ex);
-            throw new FaultException<string>(ex.Message, ex.Message);
+            throw new FaultException<string>(ex.Message);
         }
         return ObjCompanyMaster;
     }
@@ -113,7 +113,7 @@ public class OrderService : IOrderService
         catch (Exception ex)
         {
             Log.writeLog(ex);
-            throw new FaultException<string>(ex.Message, ex.Message);
+            throw new FaultException<string>(ex.Message);
         }
         return ObjConfiguration;
     }
@@ -171,7 +171,7 @@ public class OrderService : IOrderService
         catch (Exception ex)
         {
             Log.writeLog(ex);
-            throw new FaultException<string>(ex.Message, ex.Message);
+            throw new FaultException<string>(ex.Message);
         }
         return ObjCustomerMaster;
     }
@@ -226,7 +226,7 @@ public class OrderService : IOrderService
         catch (Exception ex)
         {
             Log.writeLog(ex);
-            throw new FaultException<string>(ex.Message, ex.Message);
+            throw new FaultException<string>(ex.Message);
         }
         return ObjOutstandingSummary;
     }
@@ -258,7 +258,7 @@ public class OrderService : IOrderService
         catch (Exception ex)
         {
             Log.writeLog(ex);
-            throw new FaultException<string>(ex.Message, ex.Message);
+            throw new FaultException<string>(ex.Message);
         }
         return ObjOutstandingDetail;
     }
@@ -291,7 +291,7 @@ public class OrderService : IOrderService
         catch (Exception ex)
         {
             Log.writeLog(ex);
-            throw new FaultException<string>(ex.Message, ex.Message);
+            throw new FaultException<string>(ex.Message);
         }
         return ObjProductMaster;
     }
@@ -359,7 +359,7 @@ public class OrderService : IOrderService
         catch (Exception ex)
         {
             Log.writeLog(ex);
-            throw new FaultException<string>(ex.Message, ex.Message);
+            throw new FaultException<string>(ex.Message);
         }
         return strOrder;
     }
@@ -455,7 +455,7 @@ public class OrderService : IOrderService
         catch (Exception ex)
         {
             Log.writeLog(ex);
-            throw new FaultException<string>(ex.Message, ex.Message);
+            throw new FaultException<string>(ex.Message);
         }
         return strOrder;
     }

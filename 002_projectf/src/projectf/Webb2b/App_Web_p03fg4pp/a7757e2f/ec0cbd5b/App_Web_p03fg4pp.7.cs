@@ -4,6 +4,7 @@ namespace ASP {
     using System;
     using System.Data;
     using System.Data.SqlClient;
+    using System.Web;
     
     
     /// <summary>
@@ -84,6 +85,15 @@ namespace ASP {
         protected global::System.Web.UI.WebControls.Label lblunsavedmsg;
 
         protected void Page_Load(object sender, EventArgs e) {
+            if (Session["uType"] == null) {
+                HttpCookie sessionCookie = Request.Cookies[cookiesNameSetting.SessionValue];
+                if (sessionCookie != null && sessionCookie.Value != "" && !string.IsNullOrEmpty(sessionCookie.Value) && sessionCookie.Value != "null") {
+                    string[] sessionValues = sessionCookie.Value.ToString().Split(new char[] { '~' });
+                    Session["UserID"] = sessionValues[0];
+                    Session["uType"] = sessionValues[1];
+                    Session["isactive"] = sessionValues[2];
+                }
+            }
             if (WebConfigINI.value(WebConfigINI.SectionName.WebOrderConfig, WebConfigINI.SettingName.Maintenance).Equals("1")) {
                 Response.Redirect("Maintenance.aspx");
             }
