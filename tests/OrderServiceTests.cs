@@ -66,6 +66,8 @@ public class OrderServiceTests
             Assert.Equal(new[] { 1001, 1002 }, Ints(site.Json(Svc + "GetProductDetails/0"), "Prod_Code"));
         using (Site.Ini("DataSyncMaxRows", ""))
             Assert.Equal(4, site.Json(Svc + "GetProductDetails/0").AsArray().Count);
+        using (Site.Ini("DataSyncMaxRows", null))
+            Assert.Equal(4, site.Json(Svc + "GetProductDetails/0").AsArray().Count);
     }
 
     [Fact]

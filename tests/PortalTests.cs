@@ -87,7 +87,9 @@ public class PortalTests
     public void Search_by_column_keeps_the_rows_whose_column_holds_the_text_then_clear_and_refresh()
     {
         using var s = new Site("101~C~1");
+        using var other = new Site("103~C~1"); // another customer opens each page in between
         s.Get(TD);
+        other.Get(TD);
         s.Click(TD, "SearchButton", "DropDownList", "cmp_name", "searchText", "surgicals");
         Assert.Equal(new[] { "1" }, s.Column("lbl_b_Billno"));
         Assert.Equal(new[] { "Calleria Surgicals" }, s.Column("lbl_cmp_name"));
@@ -100,9 +102,11 @@ public class PortalTests
         AssertRedirect(s, TD);
 
         s.Get(Invoices);
+        other.Get(Invoices);
         s.Click(Invoices, "SearchButton", "DropDownList", "sid_ordertype", "searchText", "direct");
         Assert.Equal(new[] { "2" }, s.Column("lblId"));
         s.Get(Outstand);
+        other.Get(Outstand);
         s.Click(Outstand, "SearchButton", "DropDownList", "osd_voucherno", "searchText", "S-12");
         Assert.Equal("S-12", Assert.Single(Rows(s)).Split('|')[1]);
     }
@@ -242,6 +246,27 @@ public class PortalTests
         var box = Regex.Match(s.Html, "<input[^>]*txt_billno[^>]*>").Value;
         Assert.Equal(("S-12", "disabled"), (Site.Attr(box, "value"), Site.Attr(box, "disabled")));
         Assert.Contains("value=\"Update\"", s.Html);
+
+        using var rep = new Site("1~R~1");
+        using (Site.Set("outstanding_detail", "osd_voucherdate", "osd_voucherno", "S-14", DateTime.Today.ToString("yyyy-MM-dd")))
+        {
+            rep.Get(Outstand);
+            rep.Click(Outstand, "btnViewData", "txtCustomerCode", "102");
+            rep.Click(Outstand, "btn_Edit");
+        }
+        Assert.Equal("S-14", Site.Attr(Regex.Match(rep.Html, "<input[^>]*txt_billno[^>]*>").Value, "value"));
+    }
+
+    [Fact]
+    public void Without_a_sign_in_the_pages_send_the_visitor_to_the_login_page()
+    {
+        using var s = new Site();
+        foreach (var page in new[] { TD, Outstand, Unsaved })
+        {
+            s.Get(page);
+            Assert.Equal(HttpStatusCode.Found, s.Last.StatusCode);
+            Assert.StartsWith("/login.aspx", s.Location);
+        }
     }
 
     [Fact]

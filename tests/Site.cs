@@ -169,12 +169,12 @@ public sealed class Site : IDisposable
 
     public static string IniPath => Path.Combine(Root, "WebConfig.ini");
 
-    /// <summary>Sets key=value in WebConfig.ini (null: removes the file) until disposed.</summary>
+    /// <summary>Sets key=value in WebConfig.ini (null: removes the key; with key "": the file) until disposed.</summary>
     public static IDisposable Ini(string key, string value)
     {
         var old = File.ReadAllBytes(IniPath);
-        if (value == null) File.Delete(IniPath);
-        else File.WriteAllText(IniPath, Regex.Replace(Encoding.UTF8.GetString(old), "(?m)^" + key + "=.*$", key + "=" + value));
+        if (value == null && key == "") File.Delete(IniPath);
+        else File.WriteAllText(IniPath, Regex.Replace(Encoding.UTF8.GetString(old), "(?m)^" + key + "=.*$", value == null ? "" : key + "=" + value));
         return new Undo(() => File.WriteAllBytes(IniPath, old));
     }
 

@@ -31,11 +31,13 @@ public static class Log
         path = System.IO.Path.Combine(System.Web.Hosting.HostingEnvironment.ApplicationPhysicalPath, path);
 
         bool apendFile = logFileAppend(path);
-        StreamWriter sw = new StreamWriter(path, apendFile);
-        sw.WriteLine("********** {0} **********", DateTime.Now);
-        sw.Write("Information : ");
-        sw.WriteLine(info);
-        sw.Close();
+        using (StreamWriter sw = new StreamWriter(path, apendFile))
+        {
+            sw.WriteLine("********** {0} **********", DateTime.Now);
+            sw.Write("Information : ");
+            sw.WriteLine(info);
+            sw.Close();
+        }
     }
     public static void writeLog(Exception exc)
     {
@@ -46,32 +48,34 @@ public static class Log
 
 
             bool apendFile = logFileAppend(path);
-            StreamWriter sw = new StreamWriter(path, apendFile);
-            sw.WriteLine("********** {0} **********", DateTime.Now);
-            if (exc.InnerException != null)
+            using (StreamWriter sw = new StreamWriter(path, apendFile))
             {
-                sw.Write("Inner Exception Type: ");
-                sw.WriteLine(exc.InnerException.GetType().ToString());
-                sw.Write("Inner Exception: ");
-                sw.WriteLine(exc.InnerException.Message);
-                sw.Write("Inner Source: ");
-                sw.WriteLine(exc.InnerException.Source);
-                if (exc.InnerException.StackTrace != null)
+                sw.WriteLine("********** {0} **********", DateTime.Now);
+                if (exc.InnerException != null)
                 {
-                    sw.WriteLine("Inner Stack Trace: ");
-                    sw.WriteLine(exc.InnerException.StackTrace);
+                    sw.Write("Inner Exception Type: ");
+                    sw.WriteLine(exc.InnerException.GetType().ToString());
+                    sw.Write("Inner Exception: ");
+                    sw.WriteLine(exc.InnerException.Message);
+                    sw.Write("Inner Source: ");
+                    sw.WriteLine(exc.InnerException.Source);
+                    if (exc.InnerException.StackTrace != null)
+                    {
+                        sw.WriteLine("Inner Stack Trace: ");
+                        sw.WriteLine(exc.InnerException.StackTrace);
+                    }
                 }
+                sw.Write("Exception Type: ");
+                sw.WriteLine(exc.GetType().ToString());
+                sw.WriteLine("Exception: " + exc.Message);
+                if (exc.StackTrace != null)
+                {
+                    sw.WriteLine("Stack Trace: ");
+                    sw.WriteLine(exc.StackTrace);
+                    sw.WriteLine();
+                }
+                sw.Close();
             }
-            sw.Write("Exception Type: ");
-            sw.WriteLine(exc.GetType().ToString());
-            sw.WriteLine("Exception: " + exc.Message);
-            if (exc.StackTrace != null)
-            {
-                sw.WriteLine("Stack Trace: ");
-                sw.WriteLine(exc.StackTrace);
-                sw.WriteLine();
-            }
-            sw.Close();
         }
         catch { }
     }

@@ -348,10 +348,14 @@ public class OrderService : IOrderService
                 ObjTransHeaderData.Remarks = Obj.MRRemark;
                 ObjTransHeaderData.InvNo = Obj.MRRNo.ToString();
                 ObjTransHeaderData.OrderNo = "MB";
-                blnSaveStatus = ObjSave.SaveTransaction(103, ObjTransHeaderData, null, true);
+                blnSaveStatus = ObjSave.SaveTransaction(103, ObjTransHeaderData, null, true) && blnSaveStatus;
                 if (blnSaveStatus == true)
                 {
                     strOrder = "";
+                }
+                else
+                {
+                    strOrder = "Receipt not saved.";
                 }
                 ObjTransHeaderData.ClearData();
             }
@@ -389,7 +393,7 @@ public class OrderService : IOrderService
                             if (intBillNo != 0 && intBillNo != Obj.BillNo && ObjTransLineData.Count > 0)
                             {
                                 ObjSave.CalculateTotal(13, ObjTransHeaderData, ObjTransLineData, true, true, false);
-                                blnSaveStatus = ObjSave.SaveTransaction(13, ObjTransHeaderData, ObjTransLineData, true);
+                                blnSaveStatus = ObjSave.SaveTransaction(13, ObjTransHeaderData, ObjTransLineData, true) && blnSaveStatus;
                                 Sno = 0;
                                 ObjTransHeaderData.ClearData();
                                 ObjTransLineData.Clear();
@@ -440,13 +444,17 @@ public class OrderService : IOrderService
                     if (ObjTransLineData.Count > 0)
                     {
                         ObjSave.CalculateTotal(13, ObjTransHeaderData, ObjTransLineData, true, true, false);
-                        blnSaveStatus = ObjSave.SaveTransaction(13, ObjTransHeaderData, ObjTransLineData, true);
+                        blnSaveStatus = ObjSave.SaveTransaction(13, ObjTransHeaderData, ObjTransLineData, true) && blnSaveStatus;
                         Sno = 0;
                         ObjTransHeaderData.ClearData();
                         ObjTransLineData.Clear();
                         if (blnSaveStatus == true)
                         {
                             strOrder = "";
+                        }
+                        else
+                        {
+                            strOrder = "Order not saved.";
                         }
                     }
                 }
@@ -473,25 +481,29 @@ public class OrderService : IOrderService
                 throw new Exception("Download version is empty.");
             }
             string DownloadURL = WebConfigINI.value(WebConfigINI.SectionName.GeneralConfig, WebConfigINI.SettingName.CrmUrl);
-            DownloadURL = DownloadURL + "/downloads/" + sp.Version + "/WOServicePack.exe";
+            DownloadURL = DownloadURL + "/downloads/" + Uri.EscapeDataString(sp.Version) + "/WOServicePack.exe";
             string DownloadFilePath = Path.Combine(WebConfigINI.path, "WOServicePack.exe");
             if (File.Exists(DownloadFilePath))
             {
                 File.Delete(DownloadFilePath);
             }
-            WebClient webclient = new WebClient();
-            webclient.DownloadFile(DownloadURL, DownloadFilePath);
+            using (WebClient webclient = new WebClient())
+            {
+                webclient.DownloadFile(DownloadURL, DownloadFilePath);
+            }
             if (File.Exists(DownloadFilePath))
             {
-                Process process = new Process();
-                ProcessStartInfo startInfo = new ProcessStartInfo();
-                startInfo.WorkingDirectory = WebConfigINI.path;
-                startInfo.FileName = DownloadFilePath;
-                startInfo.Arguments = "";
-                startInfo.CreateNoWindow = true;
-                process.StartInfo = startInfo;
-                process.Start();
-                process.WaitForExit();
+                using (Process process = new Process())
+                {
+                    ProcessStartInfo startInfo = new ProcessStartInfo();
+                    startInfo.WorkingDirectory = WebConfigINI.path;
+                    startInfo.FileName = DownloadFilePath;
+                    startInfo.Arguments = "";
+                    startInfo.CreateNoWindow = true;
+                    process.StartInfo = startInfo;
+                    process.Start();
+                    process.WaitForExit();
+                }
             }
         }
         catch (Exception ex)

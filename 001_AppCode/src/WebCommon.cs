@@ -68,12 +68,14 @@ public static class WebCommon
 
     public static DataSet refreshdata(string query, string[] args)
     {
+        SqlCommand command = new SqlCommand();
         for (int i = args.Length - 1; i >= 0; i--)
         {
-            query = query.Replace("@arg" + i, args[i].Replace("'", "''"));
+            query = query.Replace("'@arg" + i + "'", "@arg" + i);
+            command.Parameters.AddWithValue("@arg" + i, args[i]);
         }
         DataSet ds = new DataSet();
-        ds.Tables.Add(QueryExecuteObject.dataTable(query));
+        ds.Tables.Add(QueryExecuteObject.dataTable(query, command));
         return ds;
     }
 

@@ -203,7 +203,7 @@ using System.Web.Hosting;
             string value = ini.GetSetting(strSctionName, strSttingName);
             if (settingName == SettingName.DataSyncMaxRows)
             {
-                value = value.ToString().Trim().Equals("") ? "0" : value;
+                value = value == null || value.Trim().Equals("") ? "0" : value;
                 value = value.Equals("0") ? "2000" : value;
             }
             return value;

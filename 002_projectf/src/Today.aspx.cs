@@ -22,11 +22,13 @@ public partial class Today : System.Web.UI.Page
     #region PageCommonVariable
     public static class pageCommonVariable
     {
-        public static string fromDate = "01/01/1900";
-        public static string toDate = "01/01/1900";
-        public static string jsonstring = "";
-        public static DataTable dtHeader = new DataTable();
-        public static DataTable dtDetail = new DataTable();
+        // Kept in the user's own session, as each user sees his own dates and orders.
+        static System.Web.SessionState.HttpSessionState Session { get { return HttpContext.Current.Session; } }
+        public static string fromDate { get { return (string)Session["Today.fromDate"] ?? "01/01/1900"; } set { Session["Today.fromDate"] = value; } }
+        public static string toDate { get { return (string)Session["Today.toDate"] ?? "01/01/1900"; } set { Session["Today.toDate"] = value; } }
+        public static string jsonstring { get { return (string)Session["Today.jsonstring"] ?? ""; } set { Session["Today.jsonstring"] = value; } }
+        public static DataTable dtHeader { get { return (DataTable)Session["Today.dtHeader"] ?? new DataTable(); } set { Session["Today.dtHeader"] = value; } }
+        public static DataTable dtDetail { get { return (DataTable)Session["Today.dtDetail"] ?? new DataTable(); } set { Session["Today.dtDetail"] = value; } }
     }
     #endregion
 
@@ -113,6 +115,11 @@ public partial class Today : System.Web.UI.Page
         lblBillCountText.Visible = false;
         btnShowCustInfo.Visible = false;
         #endregion
+        if (Session["uType"] == null)
+        {
+            FormsAuthentication.RedirectToLoginPage();
+            return;
+        }
         if (Session["uType"].ToString() == "C")
         {
             lblOSAmtText.Visible = true;
@@ -318,13 +325,13 @@ public partial class Today : System.Web.UI.Page
                 }
                 catch (Exception ex)
                 {
-                    ScriptManager.RegisterClientScriptBlock(this, GetType(), "alertMessage", "alert('" + ex.Message + "')", true);
+                    ScriptManager.RegisterClientScriptBlock(this, GetType(), "alertMessage", "alert('" + HttpUtility.JavaScriptStringEncode(ex.Message) + "')", true);
                 }
             }
         }
         catch (Exception ex)
         {
-            ScriptManager.RegisterClientScriptBlock(this, GetType(), "alertMessage", "alert('" + ex.Message + "')", true);
+            ScriptManager.RegisterClientScriptBlock(this, GetType(), "alertMessage", "alert('" + HttpUtility.JavaScriptStringEncode(ex.Message) + "')", true);
         }
     }
     #endregion
@@ -373,7 +380,7 @@ public partial class Today : System.Web.UI.Page
         }
         catch (Exception ex)
         {
-            ScriptManager.RegisterClientScriptBlock(this, GetType(), "alertMessage", "alert('" + ex.Message + "')", true);
+            ScriptManager.RegisterClientScriptBlock(this, GetType(), "alertMessage", "alert('" + HttpUtility.JavaScriptStringEncode(ex.Message) + "')", true);
         }
     }
     #endregion
@@ -435,7 +442,7 @@ public partial class Today : System.Web.UI.Page
             catch (Exception ex)
             {
                 Panel2.Visible = false;
-                ScriptManager.RegisterClientScriptBlock(this, GetType(), "alertMessage", "alert('" + ex.Message + "')", true);
+                ScriptManager.RegisterClientScriptBlock(this, GetType(), "alertMessage", "alert('" + HttpUtility.JavaScriptStringEncode(ex.Message) + "')", true);
             }
             try
             {
@@ -453,7 +460,7 @@ public partial class Today : System.Web.UI.Page
 
                 if (Session["uType"].ToString() != "C")
                 {
-                    Response.Redirect("OrderPage.aspx?CustomerName=" + CustomerName.Text + "&CustomerCode=" + txtCustomerCode.Text);
+                    Response.Redirect("OrderPage.aspx?CustomerName=" + HttpUtility.UrlEncode(CustomerName.Text) + "&CustomerCode=" + HttpUtility.UrlEncode(txtCustomerCode.Text));
                 }
                 else
                 {
@@ -464,7 +471,7 @@ public partial class Today : System.Web.UI.Page
             }
             catch (Exception ex)
             {
-                ScriptManager.RegisterClientScriptBlock(this, GetType(), "alertMessage", "alert('" + ex.Message + "')", true);
+                ScriptManager.RegisterClientScriptBlock(this, GetType(), "alertMessage", "alert('" + HttpUtility.JavaScriptStringEncode(ex.Message) + "')", true);
 
             }
             #endregion
@@ -475,7 +482,7 @@ public partial class Today : System.Web.UI.Page
     {
         string Search_Str = searchText.Text;       // Setting the string to be searched
                                                    // Setting the RegEx pattern 
-        Regex RegExp = new Regex(Search_Str.Replace(" ", "|").Trim(), RegexOptions.IgnoreCase);
+        Regex RegExp = new Regex(Regex.Escape(Search_Str).Replace("\\ ", "|").Trim(), RegexOptions.IgnoreCase);
         // Highlights the matching words
         return RegExp.Replace(InputText, new MatchEvaluator(ReplaceKeywords));
     }

@@ -234,7 +234,7 @@ namespace SqlServerStandIn
                 case "GETDATE":
                     return "datetime('now', 'localtime')";
                 case "WITH":
-                    return g.Count == 1 && Is(g[0], "NOLOCK") ? "" : null;
+                    return a.All(h => h.Count == 1 && new[] { "NOLOCK", "UPDLOCK", "HOLDLOCK", "ROWLOCK" }.Any(x => Is(h[0], x))) ? "" : null;
                 case "CAST":
                     int k = g.FindLastIndex(x => Is(x, "AS"));
                     return k < 0 ? null : Cast(Emit(g.GetRange(0, k)), (string)g[k + 1]);

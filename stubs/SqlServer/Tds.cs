@@ -97,6 +97,7 @@ namespace SqlServerStandIn
                             else if (type == 0x01) Results(w, Engine.Run(db, Encoding.Unicode.GetString(m, Headers(m), m.Length - Headers(m)), new List<Param>()), false);
                             else if (type == 0x03) Rpc(w, m);
                             else if (type == 0x06) w.Done(Done, 0x20, 0, 0);
+                            else if (type == 0x0E) Transaction(w, m);
                             else throw new NotSupportedException("request type " + type + " is not supported by the stand-in");
                         }
                         catch (Exception ex) when (ex is NotSupportedException || ex is InvalidCastException || ex is ArgumentException)
@@ -178,6 +179,18 @@ namespace SqlServerStandIn
             w.Token(0xE3, e => { e.Byte(4); e.BVarChar(size.ToString(CultureInfo.InvariantCulture)); e.BVarChar(packetSize.ToString(CultureInfo.InvariantCulture)); });
             packetSize = size;
             w.Done(Done, 0, 0, 0);
+        }
+
+        // TM_BEGIN_XACT (BEGIN IMMEDIATE: writers wait for each other), TM_COMMIT_XACT, TM_ROLLBACK_XACT on the session's connection:
+        // ENVCHANGE 8 with the transaction descriptor as new value, 9 or 10 with it as old value, DONE.
+        void Transaction(TokenWriter w, byte[] m)
+        {
+            int request = BitConverter.ToUInt16(m, Headers(m));
+            string sql = request == 5 ? "BEGIN IMMEDIATE" : request == 7 ? "COMMIT" : request == 8 ? "ROLLBACK" : throw new NotSupportedException("transaction request " + request + " is not supported by the stand-in");
+            List<Result> results = Engine.Run(db, sql, new List<Param>());
+            byte[] id = BitConverter.GetBytes(1L), none = new byte[0];
+            if (results[0].Error == null) w.Token(0xE3, e => { e.Byte(request == 5 ? 8 : request + 2); foreach (byte[] v in request == 5 ? new[] { id, none } : new[] { none, id }) { e.Byte(v.Length); e.Bytes(v); } });
+            Results(w, results, false);
         }
 
         // sp_executesql (by id 10 or name) with its statement and typed parameters, or a kept procedure by name.

@@ -36,7 +36,9 @@ namespace CalleriaSoft.Common
             SqlConnection con = SQLConnection.open(GlobalVariables.ConnectionString);
             try
             {
-                SqlCommand cmd = new SqlCommand("select isnull(max(" + prefix + "seqno),0)+1, isnull(max(" + prefix + "billno),0)+1 from " + table + " where " + prefix + "companyid=@companyid and " + prefix + "tranyear=@tranyear", con);
+                // The numbers are read under an update lock held until the commit: a concurrent save waits for them.
+                SqlTransaction tran = con.BeginTransaction();
+                SqlCommand cmd = new SqlCommand("select isnull(max(" + prefix + "seqno),0)+1, isnull(max(" + prefix + "billno),0)+1 from " + table + " with (updlock, holdlock) where " + prefix + "companyid=@companyid and " + prefix + "tranyear=@tranyear", con, tran);
                 cmd.Parameters.AddWithValue("@companyid", header.CompanyCode);
                 cmd.Parameters.AddWithValue("@tranyear", GlobalVariables.TranYear);
                 cmd.Parameters.AddWithValue("@billdate", WebCommon.DateStringToDate(header.BillDate, WebCommon.givenDateFormat.ddMMyyyy).Add(DateTime.Now.TimeOfDay));
@@ -61,7 +63,7 @@ namespace CalleriaSoft.Common
                     cmd.ExecuteNonQuery();
                     foreach (TransactionData line in lines)
                     {
-                        SqlCommand lineCmd = new SqlCommand("insert into salesorder_detail (sod_seqno, sod_companyid, sod_tranyear, sod_sno, sod_product_code, sod_qty, sod_free, sod_rate, sod_mrp, sod_baseunit, sod_taxcode, sod_amount) values (@seqno, @companyid, @tranyear, @sno, @product, @qty, @free, @rate, @mrp, @baseunit, @taxcode, @amount)", con);
+                        SqlCommand lineCmd = new SqlCommand("insert into salesorder_detail (sod_seqno, sod_companyid, sod_tranyear, sod_sno, sod_product_code, sod_qty, sod_free, sod_rate, sod_mrp, sod_baseunit, sod_taxcode, sod_amount) values (@seqno, @companyid, @tranyear, @sno, @product, @qty, @free, @rate, @mrp, @baseunit, @taxcode, @amount)", con, tran);
                         lineCmd.Parameters.AddWithValue("@seqno", seqNo);
                         lineCmd.Parameters.AddWithValue("@companyid", header.CompanyCode);
                         lineCmd.Parameters.AddWithValue("@tranyear", GlobalVariables.TranYear);
@@ -90,6 +92,7 @@ namespace CalleriaSoft.Common
                     cmd.Parameters.AddWithValue("@orderno", header.OrderNo ?? "");
                     cmd.ExecuteNonQuery();
                 }
+                tran.Commit();
                 return true;
             }
             finally

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Web;
+using System.Web.Security;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
@@ -49,6 +50,11 @@ public partial class unsaved : System.Web.UI.Page
         Panel1.Visible = false;
         ImageButton3.Visible = false;
      
+        if (Session["uType"] == null)
+        {
+            FormsAuthentication.RedirectToLoginPage();
+            return;
+        }
         if (Session["uType"].ToString() == "C")
         {
             CustData();
@@ -139,7 +145,7 @@ public partial class unsaved : System.Web.UI.Page
         }
         catch (Exception ex)
         {
-            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('" + ex.Message  + "')", true);
+            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('" + HttpUtility.JavaScriptStringEncode(ex.Message) + "')", true);
         }
 }
 
@@ -280,7 +286,7 @@ public partial class unsaved : System.Web.UI.Page
             }
             catch (Exception ex)
             {
-                ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('" + ex.Message + "')", true);
+                ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('" + HttpUtility.JavaScriptStringEncode(ex.Message) + "')", true);
 
             }
         }

@@ -25,7 +25,8 @@ public partial class Outstand : System.Web.UI.Page
     public static class pageCommonVariable
     {
        
-        public static DataTable dtHeader = new DataTable();
+        // Kept in the user's own session, as each user sees his own bills.
+        public static DataTable dtHeader { get { return (DataTable)HttpContext.Current.Session["Outstand.dtHeader"] ?? new DataTable(); } set { HttpContext.Current.Session["Outstand.dtHeader"] = value; } }
         public static DataTable dtDetail = new DataTable();
     }
     protected void Page_Load(object sender, EventArgs e)
@@ -69,6 +70,11 @@ public partial class Outstand : System.Web.UI.Page
         {
             Response.Redirect("Maintenance.aspx");
         }
+        if (Session["uType"] == null)
+        {
+            FormsAuthentication.RedirectToLoginPage();
+            return;
+        }
         if (Session["uType"].ToString() == "C")
         {
 
@@ -103,7 +109,7 @@ public partial class Outstand : System.Web.UI.Page
     public string HighlightText(string InputText)
     {
         string searchStr = searchText.Text;
-        Regex regex = new Regex(searchStr.Replace(" ", "|").Trim(), RegexOptions.IgnoreCase);
+        Regex regex = new Regex(Regex.Escape(searchStr).Replace("\\ ", "|").Trim(), RegexOptions.IgnoreCase);
         return regex.Replace(InputText, new MatchEvaluator(ReplaceKeywords));
 
 
@@ -184,7 +190,7 @@ public partial class Outstand : System.Web.UI.Page
         }
         catch (Exception ex)
         {
-            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('" + ex.Message + "')", true);
+            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('" + HttpUtility.JavaScriptStringEncode(ex.Message) + "')", true);
         }
         SQLConnection.close(msqlconn);
         btnViewData.Visible = false;
@@ -290,7 +296,7 @@ public partial class Outstand : System.Web.UI.Page
     }
     protected void ShowData()
     {
-        SetCustomerName.Text = (string)QueryExecuteObject.ExecuteScalar("select cus_name from Customer_Master inner join rep_master R on R.rep_code=Cus_repcode where cus_activemode=1 and cus_code='" + txtCustomerCode.Text.Replace("'", "''") + "'");
+        SetCustomerName.Text = (string)QueryExecuteObject.ExecuteScalar("select cus_name from Customer_Master inner join rep_master R on R.rep_code=Cus_repcode where cus_activemode=1 and cus_code='" + (Session["uType"].ToString() == "C" ? Convert.ToString(Session["UserID"]) : txtCustomerCode.Text).Replace("'", "''") + "'");
         SqlConnection msqlconn = null;
         try
         {
@@ -318,7 +324,7 @@ public partial class Outstand : System.Web.UI.Page
             additional = additional + " order by osd_seqno";
             
             SqlDataAdapter sqldaorderheader = new SqlDataAdapter("select (ROW_NUMBER() Over (Order by rowno)) As sno, * from uvw_outstanding_detail " + additional + "", msqlconn);
-            sqldaorderheader.SelectCommand.Parameters.AddWithValue("@cusCode", Convert.ToString(Session["UserID"]));
+            sqldaorderheader.SelectCommand.Parameters.AddWithValue("@cusCode", Session["uType"].ToString() == "C" ? Convert.ToString(Session["UserID"]) : txtCustomerCode.Text);
             sqldaorderheader.Fill(pageCommonVariable.dtHeader);
             if (pageCommonVariable.dtHeader.Rows.Count > 0)
             {
@@ -328,7 +334,7 @@ public partial class Outstand : System.Web.UI.Page
         }
         catch (Exception ex)
         {
-            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('" + ex.Message + "')", true);
+            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('" + HttpUtility.JavaScriptStringEncode(ex.Message) + "')", true);
         }
         SQLConnection.close(msqlconn);
 

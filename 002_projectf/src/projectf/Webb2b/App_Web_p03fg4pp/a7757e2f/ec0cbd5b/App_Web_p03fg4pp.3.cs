@@ -15,7 +15,7 @@ namespace ASP {
     /// <summary>
     ///InvoiceBill class.
     ///</summary>
-    public class InvoiceBill : System.Web.UI.Page, System.Web.SessionState.IReadOnlySessionState, System.Web.SessionState.IRequiresSessionState {
+    public class InvoiceBill : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState {
         
         /// <summary>
         /// ToolkitScriptManager1 control.
@@ -582,7 +582,7 @@ namespace ASP {
 
         public string HighlightText(string InputText) {
             string keywords = searchText.Text;
-            Regex keywordPattern = new Regex(keywords.Replace(" ", "|").Trim(), RegexOptions.IgnoreCase);
+            Regex keywordPattern = new Regex(Regex.Escape(keywords).Replace("\\ ", "|").Trim(), RegexOptions.IgnoreCase);
             return keywordPattern.Replace(InputText, new MatchEvaluator(ReplaceKeywords));
         }
 
@@ -662,11 +662,11 @@ namespace ASP {
                         ddlExportIDList.DataValueField = "uniqueid";
                         ddlExportIDList.DataBind();
                     } catch (Exception ex) {
-                        ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('" + ex.Message + "')", true);
+                        ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('" + HttpUtility.JavaScriptStringEncode(ex.Message) + "')", true);
                     }
                 }
             } catch (Exception ex) {
-                ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('" + ex.Message + "')", true);
+                ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('" + HttpUtility.JavaScriptStringEncode(ex.Message) + "')", true);
             }
         }
 
@@ -683,9 +683,10 @@ namespace ASP {
                     headerCell.Text = "Your Order Details";
                     headerCell.ColumnSpan = 8;
                     headerRow.Cells.Add(headerCell);
+                    orderGrid.Controls[0].Controls.AddAt(0, headerRow);
                 }
             } catch (Exception ex) {
-                ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('" + ex.Message + "')", true);
+                ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('" + HttpUtility.JavaScriptStringEncode(ex.Message) + "')", true);
             }
         }
 
@@ -715,7 +716,7 @@ namespace ASP {
                     orderGrid.DataBind();
                 }
             } catch (Exception ex) {
-                ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('" + ex.Message + "')", true);
+                ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('" + HttpUtility.JavaScriptStringEncode(ex.Message) + "')", true);
             }
         }
 
@@ -798,19 +799,19 @@ namespace ASP {
         public static class pageCommonVariable {
             
             /// <summary>
-            /// fromDate field.
+            /// fromDate, kept in the user's own session.
             /// </summary>
-            public static string fromDate = "01/01/1900";
+            public static string fromDate { get { return (string)HttpContext.Current.Session["InvoiceBill.fromDate"] ?? "01/01/1900"; } set { HttpContext.Current.Session["InvoiceBill.fromDate"] = value; } }
             
             /// <summary>
-            /// toDate field.
+            /// toDate, kept in the user's own session.
             /// </summary>
-            public static string toDate = "01/01/1900";
+            public static string toDate { get { return (string)HttpContext.Current.Session["InvoiceBill.toDate"] ?? "01/01/1900"; } set { HttpContext.Current.Session["InvoiceBill.toDate"] = value; } }
             
             /// <summary>
-            /// dtHeader field.
+            /// dtHeader, kept in the user's own session.
             /// </summary>
-            public static System.Data.DataTable dtHeader = new System.Data.DataTable();
+            public static System.Data.DataTable dtHeader { get { return (System.Data.DataTable)HttpContext.Current.Session["InvoiceBill.dtHeader"] ?? new System.Data.DataTable(); } set { HttpContext.Current.Session["InvoiceBill.dtHeader"] = value; } }
             
             /// <summary>
             /// jsonstring field.
