@@ -296,7 +296,8 @@ public partial class Outstand : System.Web.UI.Page
     }
     protected void ShowData()
     {
-        SetCustomerName.Text = (string)QueryExecuteObject.ExecuteScalar("select cus_name from Customer_Master inner join rep_master R on R.rep_code=Cus_repcode where cus_activemode=1 and cus_code='" + (Session["uType"].ToString() == "C" ? Convert.ToString(Session["UserID"]) : txtCustomerCode.Text).Replace("'", "''") + "'");
+        string cusCode = Session["uType"].ToString() == "C" ? Convert.ToString(Session["UserID"]) : txtCustomerCode.Text;
+        SetCustomerName.Text = (string)QueryExecuteObject.ExecuteScalar("select cus_name from Customer_Master inner join rep_master R on R.rep_code=Cus_repcode where cus_activemode=1 and cus_code='" + cusCode.Replace("'", "''") + "'");
         SqlConnection msqlconn = null;
         try
         {
@@ -324,7 +325,7 @@ public partial class Outstand : System.Web.UI.Page
             additional = additional + " order by osd_seqno";
             
             SqlDataAdapter sqldaorderheader = new SqlDataAdapter("select (ROW_NUMBER() Over (Order by rowno)) As sno, * from uvw_outstanding_detail " + additional + "", msqlconn);
-            sqldaorderheader.SelectCommand.Parameters.AddWithValue("@cusCode", Session["uType"].ToString() == "C" ? Convert.ToString(Session["UserID"]) : txtCustomerCode.Text);
+            sqldaorderheader.SelectCommand.Parameters.AddWithValue("@cusCode", cusCode);
             sqldaorderheader.Fill(pageCommonVariable.dtHeader);
             if (pageCommonVariable.dtHeader.Rows.Count > 0)
             {

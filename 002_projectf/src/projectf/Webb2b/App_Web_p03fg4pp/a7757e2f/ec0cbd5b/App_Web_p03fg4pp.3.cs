@@ -798,20 +798,22 @@ namespace ASP {
         
         public static class pageCommonVariable {
             
+            static System.Web.SessionState.HttpSessionState Session { get { return HttpContext.Current.Session; } }
+            
             /// <summary>
             /// fromDate, kept in the user's own session.
             /// </summary>
-            public static string fromDate { get { return (string)HttpContext.Current.Session["InvoiceBill.fromDate"] ?? "01/01/1900"; } set { HttpContext.Current.Session["InvoiceBill.fromDate"] = value; } }
+            public static string fromDate { get { return (string)Session["InvoiceBill.fromDate"] ?? "01/01/1900"; } set { Session["InvoiceBill.fromDate"] = value; } }
             
             /// <summary>
             /// toDate, kept in the user's own session.
             /// </summary>
-            public static string toDate { get { return (string)HttpContext.Current.Session["InvoiceBill.toDate"] ?? "01/01/1900"; } set { HttpContext.Current.Session["InvoiceBill.toDate"] = value; } }
+            public static string toDate { get { return (string)Session["InvoiceBill.toDate"] ?? "01/01/1900"; } set { Session["InvoiceBill.toDate"] = value; } }
             
             /// <summary>
             /// dtHeader, kept in the user's own session.
             /// </summary>
-            public static System.Data.DataTable dtHeader { get { return (System.Data.DataTable)HttpContext.Current.Session["InvoiceBill.dtHeader"] ?? new System.Data.DataTable(); } set { HttpContext.Current.Session["InvoiceBill.dtHeader"] = value; } }
+            public static System.Data.DataTable dtHeader { get { return (System.Data.DataTable)Session["InvoiceBill.dtHeader"] ?? new System.Data.DataTable(); } set { Session["InvoiceBill.dtHeader"] = value; } }
             
             /// <summary>
             /// jsonstring field.
