@@ -53,7 +53,6 @@ public class AutoCompleteService : System.Web.Services.WebService
                 {
                     result.Add(string.Format("{0}|{1}|{2}|{3}|{4}|{5}|{6}|{7}|{8}|{9}",
                     reader["Prod_Code"], reader["Prod_Name"], Math.Round(Convert.ToDecimal(reader["Prod_Recent_SalRate"]), 2).ToString(), Math.Round(Convert.ToDecimal(reader["Prod_Recent_MRP"]), 2).ToString(), Convert.ToInt32(reader["Qty"]).ToString(), reader["Offer"], reader["Prod_MfrShortName"], reader["tax"], reader["prod_companyid"], reader["LifePeriod"])
-                    .ToString()
                     );
                 }
                 return result.ToArray();
@@ -83,7 +82,6 @@ public class AutoCompleteService : System.Web.Services.WebService
                 {
                     result.Add(string.Format("{0}|{1}|{2}|{3}|{4}|{5}",
                     reader["Cus_Code"], reader["Cus_Name"], reader["Cus_Mobile"], reader["Rep_name"], reader["Cus_Address"], reader["Cus_outstand_amount"])
-                    .ToString()
                     );
                 }
                 return result.ToArray();
@@ -149,12 +147,11 @@ public class AutoCompleteService : System.Web.Services.WebService
                     thisReader["rep_name"].ToString(),
                     "N/A"
                     )
-                    .ToString()
                     );
                 }
                 if(thisConnection.State!=System.Data.ConnectionState.Closed)
                 thisConnection.Close();
-                return (result.ToArray());
+                return result.ToArray();
             }
 
         }

@@ -30,13 +30,12 @@ public static class Log
 
         path = System.IO.Path.Combine(System.Web.Hosting.HostingEnvironment.ApplicationPhysicalPath, path);
 
-        bool apendFile = logFileAppend(path);
-        using (StreamWriter sw = new StreamWriter(path, apendFile))
+        bool appendFile = logFileAppend(path);
+        using (StreamWriter sw = new StreamWriter(path, appendFile))
         {
             sw.WriteLine("********** {0} **********", DateTime.Now);
             sw.Write("Information : ");
             sw.WriteLine(info);
-            sw.Close();
         }
     }
     public static void writeLog(Exception exc)
@@ -47,8 +46,8 @@ public static class Log
             path = System.IO.Path.Combine(System.Web.Hosting.HostingEnvironment.ApplicationPhysicalPath, path);
 
 
-            bool apendFile = logFileAppend(path);
-            using (StreamWriter sw = new StreamWriter(path, apendFile))
+            bool appendFile = logFileAppend(path);
+            using (StreamWriter sw = new StreamWriter(path, appendFile))
             {
                 sw.WriteLine("********** {0} **********", DateTime.Now);
                 if (exc.InnerException != null)
@@ -74,7 +73,6 @@ public static class Log
                     sw.WriteLine(exc.StackTrace);
                     sw.WriteLine();
                 }
-                sw.Close();
             }
         }
         catch { }

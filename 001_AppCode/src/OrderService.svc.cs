@@ -270,7 +270,7 @@ public class OrderService : IOrderService
         try
         {
             GlobalSetting();
-            Dt = new DatabaseUtil().ExecuteQuery("Select  top " + WebConfigINI.value(WebConfigINI.SectionName.WebOrderConfig, WebConfigINI.SettingName.DataSyncMaxRows).ToString() + " * from QryGetWebProduct where Prod_CompanyID in (0," + MultiCompany + ") and  Prodtimestamp>'" + SqlText(ProdID) + "' order by Prodtimestamp",true);
+            Dt = new DatabaseUtil().ExecuteQuery("Select  top " + WebConfigINI.value(WebConfigINI.SectionName.WebOrderConfig, WebConfigINI.SettingName.DataSyncMaxRows) + " * from QryGetWebProduct where Prod_CompanyID in (0," + MultiCompany + ") and  Prodtimestamp>'" + SqlText(ProdID) + "' order by Prodtimestamp",true);
             foreach (DataRow dr in Dt.Rows)
             {
                 ProductMaster ObjProduct = new ProductMaster();
@@ -322,7 +322,7 @@ public class OrderService : IOrderService
                     string[] dtCheque = Obj.MRChqDt.Split('.');
                     if (dtCheque.Length == 3)
                     {
-                        if (dtCheque[2].ToString().Length == 4)
+                        if (dtCheque[2].Length == 4)
                         {
                             ObjTransHeaderData.ChequeDate = dtCheque[0] + "/" + dtCheque[1] + "/" + dtCheque[2];
                         }
@@ -379,7 +379,7 @@ public class OrderService : IOrderService
             GlobalSetting();
             CalleriaSoft.Common.TransactionHeaderData ObjTransHeaderData = new CalleriaSoft.Common.TransactionHeaderData();
             ObservableCollection<CalleriaSoft.Common.TransactionData> ObjTransLineData = new ObservableCollection<CalleriaSoft.Common.TransactionData>();
-            string[] MultiCId = (MultiCompany ?? "1").ToString().Split(',');
+            string[] MultiCId = (MultiCompany ?? "1").Split(',');
             foreach (string strMultiCId in MultiCId)
             {
                 if (!string.IsNullOrEmpty(strMultiCId))

@@ -94,37 +94,37 @@ using System.Web.Hosting;
         }
         public static string DatabaseConnetion(SectionName sectionName)
         {
-            string strSctionName = "WOConnection";
+            string strSectionName = "WOConnection";
             if (sectionName == SectionName.WebReportConnection)
             {
-                strSctionName = "WRConnection";
+                strSectionName = "WRConnection";
             }
             IniParser ini = new IniParser(System.IO.Path.Combine(path, "WebConfig.ini"));
-            string DBServer = ini.GetSetting(strSctionName, "Server");
+            string DBServer = ini.GetSetting(strSectionName, "Server");
             DBServer = DBServer == null ? "" : DBServer;
             if (DBServer.Trim().Equals(""))
             {
                 return "";
             }
-            string DBInstance = ini.GetSetting(strSctionName, "Instance");
+            string DBInstance = ini.GetSetting(strSectionName, "Instance");
             DBInstance = DBInstance == null ? "" : DBInstance;
-            string DBPort = ini.GetSetting(strSctionName, "Port");
+            string DBPort = ini.GetSetting(strSectionName, "Port");
             DBPort = DBPort == null ? "" : DBPort;
             DBPort = DBPort.Equals("0") ? "" : DBPort;
-            string DBName = ini.GetSetting(strSctionName, "Database");
+            string DBName = ini.GetSetting(strSectionName, "Database");
             DBName = DBName == null ? "" : DBName;
             if (DBName.Trim().Equals(""))
             {
                 return "";
             }
-            string DBUser = ini.GetSetting(strSctionName, "UserId");
+            string DBUser = ini.GetSetting(strSectionName, "UserId");
             DBUser = CryptoGraphy.DecryptText(DBUser);
             DBUser = DBUser == null ? "" : DBUser;
             if (DBUser.Trim().Equals(""))
             {
                 return "";
             }
-            string Password = ini.GetSetting(strSctionName, "Password");
+            string Password = ini.GetSetting(strSectionName, "Password");
             Password = CryptoGraphy.DecryptText(Password);
             Password = Password == null ? "" : Password;
             if (Password.Trim().Equals(""))
@@ -132,7 +132,7 @@ using System.Web.Hosting;
                 return "";
             }
             int ConnectionTimeOut = 0;
-            string ConTimeOut = ini.GetSetting(strSctionName, "ConnectionTimeOut");
+            string ConTimeOut = ini.GetSetting(strSectionName, "ConnectionTimeOut");
 
             int.TryParse(ConTimeOut, out ConnectionTimeOut);
             return DatabaseConnetion(DBServer, DBInstance, DBPort, DBName, DBUser, Password, ConnectionTimeOut);
@@ -153,54 +153,54 @@ using System.Web.Hosting;
         }
         public static string value(SectionName sectionName, SettingName settingName)
         {
-            string strSctionName = "WOConfig";
-            string strSttingName = "";
+            string strSectionName = "WOConfig";
+            string strSettingName = "";
             IniParser ini = new IniParser(System.IO.Path.Combine(path, "WebConfig.ini"));
             if (sectionName == SectionName.WebReportConfig)
             {
-                strSctionName = "WRConfig";
+                strSectionName = "WRConfig";
             }
             if (sectionName == SectionName.GeneralConfig)
             {
-                strSctionName = "GeneralConfig";
+                strSectionName = "GeneralConfig";
             }
             if (settingName == SettingName.CrmUrl)
             {
-                strSttingName = "CrmUrl";
+                strSettingName = "CrmUrl";
             }
             else if (settingName == SettingName.DBVersion)
             {
-                strSttingName = "DBVersion";
+                strSettingName = "DBVersion";
             }
             else if (settingName == SettingName.AppVersion)
             {
-                strSttingName = "AppVersion";
+                strSettingName = "AppVersion";
             }
             else if (settingName == SettingName.Maintenance)
             {
-                strSttingName = "Maintenance";
+                strSettingName = "Maintenance";
             }
             else if (settingName == SettingName.MaintenanceContent)
             {
-                strSttingName = "MaintenanceContent";
+                strSettingName = "MaintenanceContent";
             }
             else if (settingName == SettingName.MaintenanceTitle)
             {
-                strSttingName = "MaintenanceTitle";
+                strSettingName = "MaintenanceTitle";
             }
             else if (settingName == SettingName.MaintenanceFooter)
             {
-                strSttingName = "MaintenanceFooter";
+                strSettingName = "MaintenanceFooter";
             }
             else if (settingName == SettingName.WriteLogDataCollection)
             {
-                strSttingName = "WriteLogDataCollection";
+                strSettingName = "WriteLogDataCollection";
             }
             else if (settingName == SettingName.DataSyncMaxRows)
             {
-                strSttingName = "DataSyncMaxRows";
+                strSettingName = "DataSyncMaxRows";
             }
-            string value = ini.GetSetting(strSctionName, strSttingName);
+            string value = ini.GetSetting(strSectionName, strSettingName);
             if (settingName == SettingName.DataSyncMaxRows)
             {
                 value = value == null || value.Trim().Equals("") ? "0" : value;

@@ -39,7 +39,7 @@ public partial class Outstand : System.Web.UI.Page
             {
                 if (sessionCookie.Value != "" && !(string.IsNullOrEmpty(sessionCookie.Value)) && sessionCookie.Value != "null")
                 {
-                    string[] v = sessionCookie.Value.ToString().Split(new char[] { '~' });
+                    string[] v = sessionCookie.Value.Split(new char[] { '~' });
                     Session["UserID"] = v[0];
                     Session["uType"] = v[1];
                     Session["isactive"] = v[2];
@@ -170,7 +170,7 @@ public partial class Outstand : System.Web.UI.Page
              additional = additional + " and osd_balance>0 ";
          }
          additional = additional + " order by osd_seqno";
-            SqlDataAdapter sqldaorderheader = new SqlDataAdapter("select (ROW_NUMBER() Over (Order by rowno)) As sno, * from uvw_outstanding_detail " + additional + "", msqlconn);
+            SqlDataAdapter sqldaorderheader = new SqlDataAdapter("select (ROW_NUMBER() Over (Order by rowno)) As sno, * from uvw_outstanding_detail " + additional, msqlconn);
             sqldaorderheader.SelectCommand.Parameters.AddWithValue("@cusCode", txtCustomerCode.Text);
             sqldaorderheader.Fill(pageCommonVariable.dtHeader);
             if (pageCommonVariable.dtHeader.Rows.Count > 0)
@@ -324,7 +324,7 @@ public partial class Outstand : System.Web.UI.Page
             }
             additional = additional + " order by osd_seqno";
             
-            SqlDataAdapter sqldaorderheader = new SqlDataAdapter("select (ROW_NUMBER() Over (Order by rowno)) As sno, * from uvw_outstanding_detail " + additional + "", msqlconn);
+            SqlDataAdapter sqldaorderheader = new SqlDataAdapter("select (ROW_NUMBER() Over (Order by rowno)) As sno, * from uvw_outstanding_detail " + additional, msqlconn);
             sqldaorderheader.SelectCommand.Parameters.AddWithValue("@cusCode", cusCode);
             sqldaorderheader.Fill(pageCommonVariable.dtHeader);
             if (pageCommonVariable.dtHeader.Rows.Count > 0)

@@ -41,7 +41,7 @@ public partial class Today : System.Web.UI.Page
             HttpCookie authUserInfoCookie = Request.Cookies[cookiesNameSetting.SessionValue];
             if (authUserInfoCookie != null && authUserInfoCookie.Value != "" && !string.IsNullOrEmpty(authUserInfoCookie.Value) && authUserInfoCookie.Value != "null")
             {
-                string[] strUserInfo = authUserInfoCookie.Value.ToString().Split('~');
+                string[] strUserInfo = authUserInfoCookie.Value.Split('~');
                 Session["UserID"] = strUserInfo[0];
                 Session["uType"] = strUserInfo[1];
                 Session["isactive"] = strUserInfo[2];
@@ -60,7 +60,7 @@ public partial class Today : System.Web.UI.Page
             txtFrom.Text = pageCommonVariable.fromDate;
             pageCommonVariable.toDate = DateTime.Now.Date.ToString("dd/MM/yyyy");
             txtTo.Text = pageCommonVariable.toDate;
-            if (Request.QueryString["tag"].ToString().Equals("TD"))
+            if (Request.QueryString["tag"].Equals("TD"))
             {
                 Label2.Text = "Today Order Details";
                 btnCompare.Visible = false;
@@ -68,7 +68,7 @@ public partial class Today : System.Web.UI.Page
                 txtTo.Enabled = false;
             }
 
-            else if (Request.QueryString["tag"].ToString().Equals("YD"))
+            else if (Request.QueryString["tag"].Equals("YD"))
             {
                 pageCommonVariable.fromDate = DateTime.Now.AddDays(-1).ToString("dd/MM/yyyy");
                 txtFrom.Text = pageCommonVariable.fromDate;
@@ -80,7 +80,7 @@ public partial class Today : System.Web.UI.Page
                 txtFrom.Enabled = false;
                 txtTo.Enabled = false;
             }
-            else if (Request.QueryString["tag"].ToString().Equals("TW"))
+            else if (Request.QueryString["tag"].Equals("TW"))
             {
                 pageCommonVariable.fromDate = DateTime.Now.AddDays(-(int)DateTime.Now.DayOfWeek).ToString("dd/MM/yyyy");
                 txtFrom.Text = pageCommonVariable.fromDate;
@@ -91,7 +91,7 @@ public partial class Today : System.Web.UI.Page
                 txtFrom.Enabled = false;
                 txtTo.Enabled = false;
             }
-            else if (Request.QueryString["tag"].ToString().Equals("FTD"))
+            else if (Request.QueryString["tag"].Equals("FTD"))
             {
                 showAlert = false;
                 Label2.Text = "From To Date Based Order Details";
@@ -138,19 +138,19 @@ public partial class Today : System.Web.UI.Page
             WebCommon.DateStringToDate(pageCommonVariable.fromDate, WebCommon.givenDateFormat.ddMMyyyy);
             WebCommon.DateStringToDate(pageCommonVariable.toDate, WebCommon.givenDateFormat.ddMMyyyy);
             string SQLs = "";
-            if (Request.QueryString["tag"].ToString().Equals("TD"))
+            if (Request.QueryString["tag"].Equals("TD"))
             {
                 SQLs = "select * from webOrderStatus where soh_billmode=0 and flt_soh_billdate = convert(date,getdate()) and soh_customercode=@userid order by soh_billno,soh_billdate desc";
             }
-            else if (Request.QueryString["tag"].ToString().Equals("YD"))
+            else if (Request.QueryString["tag"].Equals("YD"))
             {
                 SQLs = "select * from webOrderStatus where soh_billmode=0 and soh_billdate = convert(varchar(10),DATEADD(day, -1, convert(date, GETDATE())),103) and soh_customercode=@userid order by soh_billno,soh_billdate desc";
             }
-            else if (Request.QueryString["tag"].ToString().Equals("TW"))
+            else if (Request.QueryString["tag"].Equals("TW"))
             {
                 SQLs = "select * from webOrderStatus where soh_billmode=0 and flt_soh_billdate between convert(date,DATEADD(wk, DATEDIFF(wk, 0, getdate()), -1)) and convert(date,DATEADD(day,6,DATEADD(wk, DATEDIFF(wk, 0, getdate()),-1))) and soh_customercode=@userid order by soh_billno,soh_billdate desc";
             }
-            else if (Request.QueryString["tag"].ToString().Equals("FTD"))
+            else if (Request.QueryString["tag"].Equals("FTD"))
             {
                 SQLs = "select * from webOrderStatus where soh_billmode=0 and flt_soh_billdate = convert(date,getdate()) and soh_customercode=@userid order by soh_billno,soh_billdate desc";
             }
@@ -220,7 +220,6 @@ public partial class Today : System.Web.UI.Page
     {
         try
         {
-            txtFrom.Text.Trim().Equals(txtFrom.Text);
             if (!txtFrom.Text.Trim().Equals(""))
             {
                 pageCommonVariable.fromDate = txtFrom.Text;
@@ -629,10 +628,9 @@ public partial class Today : System.Web.UI.Page
         if (e.Row.RowType == DataControlRowType.DataRow)
         {
             TableCell cell = e.Row.Cells[3];
-            string text = cell.Text;
             cell.ForeColor = Today.GetStatusColor(((DataRowView)e.Row.DataItem)["orderstatus"].ToString());
 
-            #region dairy
+            #region order items
             Label soh_seqno = (Label)e.Row.FindControl("soh_seqno");
             Label soh_tranyear = (Label)e.Row.FindControl("soh_tranyear");
             Label soh_CompanyID = (Label)e.Row.FindControl("soh_CompanyID");

@@ -88,7 +88,7 @@ namespace ASP {
             if (Session["uType"] == null) {
                 HttpCookie sessionCookie = Request.Cookies[cookiesNameSetting.SessionValue];
                 if (sessionCookie != null && sessionCookie.Value != "" && !string.IsNullOrEmpty(sessionCookie.Value) && sessionCookie.Value != "null") {
-                    string[] sessionValues = sessionCookie.Value.ToString().Split(new char[] { '~' });
+                    string[] sessionValues = sessionCookie.Value.Split(new char[] { '~' });
                     Session["UserID"] = sessionValues[0];
                     Session["uType"] = sessionValues[1];
                     Session["isactive"] = sessionValues[2];

@@ -543,7 +543,7 @@ namespace ASP {
             if (Session["uType"] == null) {
                 HttpCookie sessionCookie = Request.Cookies[cookiesNameSetting.SessionValue];
                 if (sessionCookie != null && sessionCookie.Value != "" && !string.IsNullOrEmpty(sessionCookie.Value) && sessionCookie.Value != "null") {
-                    string[] sessionValues = sessionCookie.Value.ToString().Split(new char[] { '~' });
+                    string[] sessionValues = sessionCookie.Value.Split(new char[] { '~' });
                     Session["UserID"] = sessionValues[0];
                     Session["uType"] = sessionValues[1];
                     Session["isactive"] = sessionValues[2];
@@ -606,12 +606,9 @@ namespace ASP {
             searchText.Text = " ";
             DropDownList.SelectedValue = "Please select...";
             Response.Redirect("InvoiceBill.aspx");
-            DateTime now = DateTime.Now;
-            DateTime today = now.Date;
-            InvoiceBill.pageCommonVariable.fromDate = today.ToString("dd/MM/yyyy");
+            InvoiceBill.pageCommonVariable.fromDate = DateTime.Now.Date.ToString("dd/MM/yyyy");
             txtFrom.Text = InvoiceBill.pageCommonVariable.fromDate;
-            DateTime current = DateTime.Now;
-            InvoiceBill.pageCommonVariable.toDate = current.Date.ToString("dd/MM/yyyy");
+            InvoiceBill.pageCommonVariable.toDate = DateTime.Now.Date.ToString("dd/MM/yyyy");
             txtTo.Text = InvoiceBill.pageCommonVariable.toDate;
         }
 
@@ -699,7 +696,6 @@ namespace ASP {
                     Label orderTypeLabel = (Label)e.Row.FindControl("lblordertype");
                     Label xmlLabel = (Label)e.Row.FindControl("lbxml");
                     Label orderHeadingLabel = (Label)e.Row.FindControl("lblOrderHeading");
-                    new OrderItem();
                     string queryArgs = seqNoLabel.Text + ";" + companyIdLabel.Text + ";" + tranYearLabel.Text;
                     if (orderTypeLabel.Text.Contains("Direct")) {
                         orderHeadingLabel.Visible = false;
@@ -757,7 +753,7 @@ namespace ASP {
 
         protected void download_Click(object sender, EventArgs e) {
             ImageButton button = (ImageButton)sender;
-            string uniqueId = ddlExportIDList.SelectedValue.ToString();
+            string uniqueId = ddlExportIDList.SelectedValue;
             DataRow[] rows = InvoiceBill.pageCommonVariable.dtHeader.Select("uniqueid='" + uniqueId + "'");
             string extension = rows[0]["sid_binary_extension"].ToString();
             string fileName = "INV" + rows[0]["sid_billno"].ToString() + "-" + rows[0]["sid_billdate"].ToString().Replace("/", "");

@@ -25,7 +25,7 @@ public partial class unsaved : System.Web.UI.Page
             HttpCookie LoginDetails = Request.Cookies[cookiesNameSetting.SessionValue];
             if ((LoginDetails != null) && (LoginDetails.Value != "") && (!string.IsNullOrEmpty(LoginDetails.Value)) && (LoginDetails.Value != "null"))
             {
-                string[] loginToken = LoginDetails.Value.ToString().Split('~');
+                string[] loginToken = LoginDetails.Value.Split('~');
                 Session["UserID"] = loginToken[0];
                 Session["uType"] = loginToken[1];
                 Session["isactive"] = loginToken[2];
@@ -77,7 +77,7 @@ public partial class unsaved : System.Web.UI.Page
         }
         else if (Session["uType"].ToString() == "RC")
         {
-            if (txtCustomerCode.Text.Trim().Replace(" ", "").Equals("")==true)
+            if (txtCustomerCode.Text.Trim().Replace(" ", "").Equals(""))
             {
                 btnViewData.Visible = true;
                 lblErrorMsg.Visible = true;
@@ -155,7 +155,7 @@ public partial class unsaved : System.Web.UI.Page
         lblBillCountText.Visible = true;
         btnShowCustInfo.Visible = true;
         
-        if (txtCustomerCode.Text.Trim().Replace(" ", "").Equals("") == true)
+        if (txtCustomerCode.Text.Trim().Replace(" ", "").Equals(""))
         {
             lblErrorMsg.Visible = true;
             lblErrorMsg.Text = " Please select the customer name.";
@@ -277,7 +277,7 @@ public partial class unsaved : System.Web.UI.Page
 
                 if (Session["uType"].ToString() != "C")
                 {
-                    Response.Redirect("OrderPage.aspx?CustomerName=" + HttpUtility.UrlEncode(CustomerName.Text) + "&CustomerCode=" + HttpUtility.UrlEncode(txtCustomerCode.Text) + "");
+                    Response.Redirect("OrderPage.aspx?CustomerName=" + HttpUtility.UrlEncode(CustomerName.Text) + "&CustomerCode=" + HttpUtility.UrlEncode(txtCustomerCode.Text));
                 }
                 else
                 {
