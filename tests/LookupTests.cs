@@ -2,7 +2,7 @@ using Xunit;
 
 namespace WebOrder.Tests;
 
-/// <summary>AutoCompleteService.asmx look-ups (jobs 11-15).</summary>
+/// <summary>AutoCompleteService.asmx look-ups.</summary>
 public class LookupTests
 {
     readonly Site site = new();

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace WebOrder.Tests;
 
-/// <summary>OrderService.svc, the sales reps' mobile app's REST service (jobs 1-10).</summary>
+/// <summary>OrderService.svc, the sales reps' mobile app's REST service.</summary>
 public class OrderServiceTests
 {
     const string Svc = "OrderService.svc/";

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace WebOrder.Tests;
 
-/// <summary>The customer portal's pages, signed in by the WOUserInfo cookie (jobs 17-22).</summary>
+/// <summary>The customer portal's pages, signed in by the WOUserInfo cookie.</summary>
 public class PortalTests
 {
     const string TD = "Today.aspx?tag=TD", FTD = "Today.aspx?tag=FTD", Invoices = "InvoiceBill.aspx", Outstand = "Outstand.aspx", Unsaved = "Eorder/unsaved.aspx";

@@ -18,7 +18,7 @@ public sealed class InProcessPage : IDisposable
     }
 }
 
-/// <summary>Members that run only inside the site (jobs 16, 23, 24).</summary>
+/// <summary>Members that run only inside the site.</summary>
 public class SupportTests(InProcessPage page) : IClassFixture<InProcessPage>
 {
     static readonly string LogDir = Path.Combine(Site.Root, "web", "Log");
